@@ -16,8 +16,8 @@ namespace DbConvent
 		private System.Windows.Forms.Button btnStart;
 		private System.Windows.Forms.Label lbMsg;
 		private System.Windows.Forms.Button btnStop;
-		private System.String FTbName;
-		private System.String TTbName;
+		private System.String FTbName="";
+		private System.String TTbName="";
 		private System.String currAction;
 		private int maxNum;
 		private int currNum;
@@ -912,9 +912,9 @@ namespace DbConvent
 
 		private void btnDown1_Click(object sender, System.EventArgs e)
 		{
-			// With no selection, SelectedIndex is -1 and passes this test, and the null selected
-			// item then ends up at index -1.
-			if(lbFrom.SelectedIndex<lbFrom.Items.Count-1)
+			// This test needs a real selection that is not the last item, so the last item and no
+			// selection do nothing.
+			if(lbFrom.SelectedIndex>=0 && lbFrom.SelectedIndex<lbFrom.Items.Count-1)
 			{
 				string mystr = (string)lbFrom.SelectedItem;
 				int t=lbFrom.SelectedIndex;
@@ -940,7 +940,7 @@ namespace DbConvent
 
 		private void btnDown2_Click(object sender, System.EventArgs e)
 		{
-			if(lbTo.SelectedIndex<lbTo.Items.Count-1)
+			if(lbTo.SelectedIndex>=0 && lbTo.SelectedIndex<lbTo.Items.Count-1)
 			{
 				string mystr = (string)lbTo.SelectedItem;
 				int t=lbTo.SelectedIndex;

@@ -1,0 +1,101 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using DbConvent;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Drives frmMain and its dialogs as a user would, through their own controls.</summary>
+static class Ui
+{
+	const BindingFlags Fields = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
+
+	public static object Get(object o, string name)
+	{
+		return o.GetType().GetField(name, Fields).GetValue(o);
+	}
+
+	public static frmMain Open()
+	{
+		frmMain f = new frmMain();
+		f.Show();
+		return f;
+	}
+
+	public static void Click(frmMain f, string name)
+	{
+		object c = Get(f, name);
+		if (c is MenuItem) ((MenuItem)c).PerformClick();
+		else ((Button)c).PerformClick();
+	}
+
+	/// <summary>Runs act; each modal form it opens on this thread goes, in turn, to the next answer.</summary>
+	public static void Answer(Action act, params Action<Form>[] answers)
+	{
+		var done = new List<Form>();
+		var timer = new System.Windows.Forms.Timer { Interval = 50 };
+		timer.Tick += delegate
+		{
+			Form d = Application.OpenForms.Cast<Form>().FirstOrDefault(x => x.Modal && !done.Contains(x));
+			if (d == null || done.Count == answers.Length) return;
+			done.Add(d);
+			answers[done.Count - 1](d);
+		};
+		timer.Start();
+		try { act(); }
+		finally { timer.Dispose(); }
+		if (done.Count != answers.Length) throw new Exception(done.Count + " of " + answers.Length + " dialogs opened");
+	}
+
+	/// <summary>Types texts into the dialog's text boxes in tab order and presses 确定.</summary>
+	public static Action<Form> Type(params string[] texts)
+	{
+		return d =>
+		{
+			TextBox[] boxes = d.Controls.OfType<TextBox>().OrderBy(t => t.TabIndex).ToArray();
+			for (int i = 0; i < texts.Length; i++) boxes[i].Text = texts[i];
+			d.Controls.OfType<Button>().First(b => b.Text == "确定").PerformClick();
+		};
+	}
+
+	public static void Cancel(Form d)
+	{
+		d.Controls.OfType<Button>().First(b => b.Text == "取消").PerformClick();
+	}
+
+	/// <summary>Closes a message box and hands its text to seen.</summary>
+	public static Action<Form> Box(Action<string> seen)
+	{
+		return d => { seen((string)Get(d, "msgbox_text")); d.Close(); };
+	}
+
+	public static void SetConns(frmMain f, string from, string to)
+	{
+		Answer(() => Click(f, "menuItem2"), Type(from));
+		Answer(() => Click(f, "menuItem3"), Type(to));
+	}
+
+	/// <summary>Waits, pumping this thread's messages, for a message box that another thread shows, closes it and returns its text.</summary>
+	public static string AwaitBox(int seconds = 60)
+	{
+		DateTime end = DateTime.Now.AddSeconds(seconds);
+		while (DateTime.Now < end)
+		{
+			Application.DoEvents();
+			Form box = null;
+			try { box = Application.OpenForms.Cast<Form>().FirstOrDefault(x => x.Modal && x.GetType().Name == "MessageBoxForm"); }
+			catch (InvalidOperationException) { }
+			if (box != null && box.IsHandleCreated)
+			{
+				string text = (string)Get(box, "msgbox_text");
+				box.Invoke(new MethodInvoker(box.Close));
+				return text;
+			}
+			Thread.Sleep(20);
+		}
+		throw new TimeoutException("no message box");
+	}
+}
