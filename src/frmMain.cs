@@ -433,7 +433,7 @@ namespace DbConvent
 		{
 			// The display thread tr is started once and loops forever, so after the first click
 			// this branch does nothing further.
-			if (this.tr.ThreadState == System.Threading.ThreadState.Unstarted || this.tr.ThreadState == System.Threading.ThreadState.Stopped)
+			if ((this.tr.ThreadState & System.Threading.ThreadState.Unstarted) != 0 || this.tr.ThreadState == System.Threading.ThreadState.Stopped)
 			{
 				this.tr.Start();
 			}
@@ -506,10 +506,10 @@ namespace DbConvent
 			OleDbDataReader Fdr = Fcomm.ExecuteReader();
 			if(Fdr.Read())
 			{
-				// This cast needs the provider to return COUNT(*) as a 32-bit int. It becomes the
+				// COUNT(*) comes back as a 32- or 64-bit integer, so it is converted. It becomes the
 				// progress bar maximum, so currNum never goes past it unless rows are added while
 				// the copy runs.
-				this.maxNum = (int)Fdr[0];
+				this.maxNum = Convert.ToInt32(Fdr[0]);
 			}
 			else
 			{
@@ -578,14 +578,17 @@ namespace DbConvent
 					// The branch chosen comes from the source column's .NET type name. Any type
 					// not listed ends the whole copy at the "未知类型" throw.
 					t = Fdr.GetFieldType(Fdr.GetOrdinal(FromColNames[j]));
-					// A DBNull value reaches the casts below, and every branch except string would
-					// throw on it.
+					// A DBNull value becomes "" in a string column and goes on as DBNull in the others.
 					tempd = Fdr[FromColNames[j]];						
 					// 分类型进行相应的处理
 					if(t.Name.ToLower()=="string")
 					{
 						string temps = tempd.ToString();
 						Scomm.Parameters.AddWithValue("?", temps);
+					}
+					else if(tempd==System.DBNull.Value)
+					{
+						Scomm.Parameters.AddWithValue("?", System.DBNull.Value);
 					}
 					else if(t.Name.ToLower()=="datetime")
 					{
@@ -620,7 +623,7 @@ namespace DbConvent
 						else
 							Scomm.Parameters.AddWithValue("?", 0);
 					}
-					else if(t.Name.ToLower()=="float")
+					else if(t.Name.ToLower()=="float" || t.Name.ToLower()=="single")
 					{
 						Scomm.Parameters.AddWithValue("?", (float)tempd);
 					}

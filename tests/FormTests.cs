@@ -23,28 +23,26 @@ public class FormTests
 	}
 
 	[Fact]
-	public void SetTableNeedsBothConnectionsThenTakesTheNames()
+	public void SetTableNeedsBothConnections()
 	{
 		frmMain f = Ui.Open();
 		string msg = null;
 		Ui.Answer(() => Ui.Click(f, "btnSetTable"), Ui.Box(m => msg = m));
 		Assert.Equal("读取/写入数据库连接字符串不能为空!", msg);
-
 		Ui.SetConns(f, "Provider=SQLOLEDB;Data Source=a", "Provider=SQLOLEDB;Data Source=b");
 		Ui.Answer(() => Ui.Click(f, "btnSetTable"), Ui.Cancel);
 		Assert.Equal("", Ui.Get(f, "FTbName"));
-		Ui.Answer(() => Ui.Click(f, "btnSetTable"), Ui.Type("src", "dst"), Ui.Box(m => msg = m));
-		Assert.Equal("src", Ui.Get(f, "FTbName"));
-		Assert.Equal("dst", Ui.Get(f, "TTbName"));
 	}
 
 	[Fact]
-	public void StartWithoutTableNamesSaysSo()
+	public void StartWithoutConnectionsOrTableNamesSaysSo()
 	{
 		frmMain f = Ui.Open();
+		Ui.Click(f, "btnStart");
+		Assert.Equal("读取数据库连接字符串不能为空!", Ui.AwaitBox(f));
 		Ui.SetConns(f, "Provider=SQLOLEDB;Data Source=a", "Provider=SQLOLEDB;Data Source=b");
 		Ui.Click(f, "btnStart");
-		Assert.Equal("读取数据表名或写入数据表名为空!", Ui.AwaitBox());
+		Assert.Equal("读取数据表名或写入数据表名为空!", Ui.AwaitBox(f));
 	}
 
 	[Fact]

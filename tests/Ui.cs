@@ -36,10 +36,11 @@ static class Ui
 	public static void Answer(Action act, params Action<Form>[] answers)
 	{
 		var done = new List<Form>();
+		var before = Application.OpenForms.Cast<Form>().ToList();
 		var timer = new System.Windows.Forms.Timer { Interval = 50 };
 		timer.Tick += delegate
 		{
-			Form d = Application.OpenForms.Cast<Form>().FirstOrDefault(x => x.Modal && !done.Contains(x));
+			Form d = Application.OpenForms.Cast<Form>().FirstOrDefault(x => x.Modal && !done.Contains(x) && !before.Contains(x));
 			if (d == null || done.Count == answers.Length) return;
 			done.Add(d);
 			answers[done.Count - 1](d);
@@ -78,20 +79,22 @@ static class Ui
 		Answer(() => Click(f, "menuItem3"), Type(to));
 	}
 
-	/// <summary>Waits, pumping this thread's messages, for a message box that another thread shows, closes it and returns its text.</summary>
-	public static string AwaitBox(int seconds = 60)
+	/// <summary>Waits, pumping this thread's messages, for the message box that f's copy thread shows,
+	/// closes it, lets the thread end as a user's next click would find it, and returns its text.</summary>
+	public static string AwaitBox(frmMain f)
 	{
-		DateTime end = DateTime.Now.AddSeconds(seconds);
+		DateTime end = DateTime.Now.AddSeconds(60);
 		while (DateTime.Now < end)
 		{
 			Application.DoEvents();
 			Form box = null;
-			try { box = Application.OpenForms.Cast<Form>().FirstOrDefault(x => x.Modal && x.GetType().Name == "MessageBoxForm"); }
+			try { box = Application.OpenForms.Cast<Form>().FirstOrDefault(x => x.Modal && x.Owner == f); }
 			catch (InvalidOperationException) { }
 			if (box != null && box.IsHandleCreated)
 			{
 				string text = (string)Get(box, "msgbox_text");
 				box.Invoke(new MethodInvoker(box.Close));
+				((Thread)Get(f, "tp")).Join();
 				return text;
 			}
 			Thread.Sleep(20);
