@@ -62,11 +62,11 @@ public class DataTests
 		Assert.Equal("src", Ui.Get(f, "FTbName"));
 		Assert.Equal("dst", Ui.Get(f, "TTbName"));
 		ComboBox cbTo = (ComboBox)Ui.Get(f, "cbTo");
-		Assert.Equal("所有,a,b,c", string.Join(",", cbTo.Items.Cast<object>()));
-		Assert.Equal("id,name", string.Join(",", List(f, "lbFrom").Items.Cast<object>()));
-		Assert.Equal("a,b,c", string.Join(",", List(f, "lbTo").Items.Cast<object>()));
+		Assert.Equal("所有,a,b,c", Ui.Items(cbTo.Items));
+		Assert.Equal("id,name", Ui.Items(List(f, "lbFrom").Items));
+		Assert.Equal("a,b,c", Ui.Items(List(f, "lbTo").Items));
 		cbTo.SelectedIndex = 2;
-		Assert.Equal("a,b,c,b", string.Join(",", List(f, "lbTo").Items.Cast<object>()));
+		Assert.Equal("a,b,c,b", Ui.Items(List(f, "lbTo").Items));
 	}
 
 	[Fact]

@@ -1,4 +1,3 @@
-using System.Linq;
 using System.Windows.Forms;
 using DbConvent;
 using Xunit;
@@ -56,15 +55,15 @@ public class FormTests
 			Ui.Click(f, "btnDown" + side);
 			Ui.Click(f, "btnUp" + side);
 			Ui.Click(f, "btnDel" + side);
-			Assert.Equal("a,b,c,d", Items(lb));
+			Assert.Equal("a,b,c,d", Ui.Items(lb.Items));
 
 			lb.SelectedIndex = 0;
 			Ui.Click(f, "btnDown" + side);
-			Assert.Equal("b,a,c,d", Items(lb));
+			Assert.Equal("b,a,c,d", Ui.Items(lb.Items));
 			Assert.Equal(1, lb.SelectedIndex);
 			Ui.Click(f, "btnUp" + side);
 			Ui.Click(f, "btnUp" + side);
-			Assert.Equal("a,b,c,d", Items(lb));
+			Assert.Equal("a,b,c,d", Ui.Items(lb.Items));
 			Assert.Equal(0, lb.SelectedIndex);
 			lb.SelectedIndex = 3;
 			Ui.Click(f, "btnDown" + side);
@@ -72,20 +71,15 @@ public class FormTests
 
 			lb.SelectedIndex = 1;
 			Ui.Click(f, "btnDel" + side);
-			Assert.Equal("a,c,d", Items(lb));
+			Assert.Equal("a,c,d", Ui.Items(lb.Items));
 			Assert.Equal(1, lb.SelectedIndex);
 			lb.SelectedIndex = 2;
 			Ui.Click(f, "btnDel" + side);
-			Assert.Equal("a,c", Items(lb));
+			Assert.Equal("a,c", Ui.Items(lb.Items));
 			Assert.Equal(1, lb.SelectedIndex);
 
 			Ui.Click(f, "btnClear" + side);
 			Assert.Empty(lb.Items);
 		}
-	}
-
-	static string Items(ListBox lb)
-	{
-		return string.Join(",", lb.Items.Cast<object>());
 	}
 }

@@ -18,6 +18,12 @@ static class Ui
 		return o.GetType().GetField(name, Fields).GetValue(o);
 	}
 
+	/// <summary>The items of a list or combo box, joined by commas.</summary>
+	public static string Items(System.Collections.IList items)
+	{
+		return string.Join(",", items.Cast<object>());
+	}
+
 	public static frmMain Open()
 	{
 		frmMain f = new frmMain();
