@@ -518,7 +518,7 @@ namespace DbConvent
 				throw new Exception("没有数据");
 			}
 			Fconn.Close();
-			this.pb.Maximum = this.maxNum;
+			this.Invoke(new MethodInvoker(delegate { this.pb.Maximum = this.maxNum; }));
 			this.currAction = "获取MDB中所有数据";
 			Fsql = "select * from " + FTableName;
 			Fconn.Open();
@@ -651,7 +651,7 @@ namespace DbConvent
 			Fcomm.Dispose();
 			// ShowPro watches this flag, so setting it to true turns Start back on and Stop off.
 			this.isStoped = true;
-			MessageBox.Show(this,"表" + FTbName + "的数据导入完毕!");
+			this.Invoke(new MethodInvoker(delegate { MessageBox.Show(this,"表" + FTbName + "的数据导入完毕!"); }));
 		}
 		/// <summary>
 		/// 对特殊字符进行处理
@@ -667,14 +667,16 @@ namespace DbConvent
 			return Str;
 		}
 		/// <summary>
-		/// Runs forever on the background thread tr, polling every 10 ms and writing progress into
-		/// controls straight from that thread. The fields it reads are written by Conv with no
-		/// locking.
+		/// Runs on the background thread tr until the form is disposed, polling every 10 ms and
+		/// writing progress into the controls through Invoke, on the thread that owns them. The
+		/// fields it reads are written by Conv with no locking.
 		/// </summary>
 		private void ShowPro()
 		{
-			while(true)
+			while(!this.IsDisposed)
 			{
+				this.Invoke(new MethodInvoker(delegate
+				{
 				if (!this.isStoped)
 				{
 					this.btnStop.Enabled=true;
@@ -691,6 +693,7 @@ namespace DbConvent
 					this.btnStop.Enabled=false;
 					this.btnStart.Enabled=true;
                 }
+				}));
 				Thread.Sleep(10);
 			}
 		}
@@ -881,7 +884,7 @@ namespace DbConvent
 		}
 		private void ReportErr(Exception ex)
 		{
-			MessageBox.Show(this,ex.Message);
+			this.Invoke(new MethodInvoker(delegate { MessageBox.Show(this,ex.Message); }));
 		}
 
 		private void btnSetTable_Click(object sender, System.EventArgs e)

@@ -24,8 +24,10 @@ static class Ui
 		return string.Join(",", items.Cast<object>());
 	}
 
+	/// <summary>A new frmMain, on which a control touched from another thread than this one throws.</summary>
 	public static frmMain Open()
 	{
+		Control.CheckForIllegalCrossThreadCalls = true;
 		frmMain f = new frmMain();
 		f.Show();
 		return f;
@@ -85,26 +87,14 @@ static class Ui
 		Answer(() => Click(f, "menuItem3"), Type(to));
 	}
 
-	/// <summary>Waits, pumping this thread's messages, for the message box that f's copy thread shows,
-	/// closes it, lets the thread end as a user's next click would find it, and returns its text.</summary>
+	/// <summary>Waits, pumping this thread's messages, for the message box that ends f's copy,
+	/// closes it, waits for the copy thread to end and returns the box's text.</summary>
 	public static string AwaitBox(frmMain f)
 	{
+		string text = null;
 		DateTime end = DateTime.Now.AddSeconds(60);
-		while (DateTime.Now < end)
-		{
-			Application.DoEvents();
-			Form box = null;
-			try { box = Application.OpenForms.Cast<Form>().FirstOrDefault(x => x.Modal && x.Owner == f); }
-			catch (InvalidOperationException) { }
-			if (box != null && box.IsHandleCreated)
-			{
-				string text = (string)Get(box, "msgbox_text");
-				box.Invoke(new MethodInvoker(box.Close));
-				((Thread)Get(f, "tp")).Join();
-				return text;
-			}
-			Thread.Sleep(20);
-		}
-		throw new TimeoutException("no message box");
+		Answer(() => { while (text == null && DateTime.Now < end) { Application.DoEvents(); Thread.Sleep(20); } }, Box(m => text = m));
+		((Thread)Get(f, "tp")).Join();
+		return text;
 	}
 }
