@@ -96,7 +96,7 @@ public class DataTests
 		Button stop = (Button)Ui.Get(f, "btnStop"), start = (Button)Ui.Get(f, "btnStart");
 		Ui.Click(f, "btnStart");
 		ProgressBar pb = (ProgressBar)Ui.Get(f, "pb");
-		Wait(() => stop.Enabled && !start.Enabled && pb.Value > 1);
+		Ui.Wait(() => stop.Enabled && !start.Enabled && pb.Value > 1);
 		Assert.EndsWith("共有3000条记录", ((Label)Ui.Get(f, "lblNum")).Text);
 		Ui.Click(f, "btnStop");
 		Assert.True(start.Enabled);
@@ -134,16 +134,5 @@ public class DataTests
 		Ui.Click(f, "btnStart");
 		Assert.Equal("Table 'dbconvent_test.missing' doesn't exist", Ui.AwaitBox(f));
 		Assert.True(((Button)Ui.Get(f, "btnStart")).Enabled);
-	}
-
-	static void Wait(Func<bool> condition)
-	{
-		DateTime end = DateTime.Now.AddSeconds(30);
-		while (!condition())
-		{
-			if (DateTime.Now > end) throw new TimeoutException();
-			Application.DoEvents();
-			Thread.Sleep(5);
-		}
 	}
 }

@@ -92,9 +92,20 @@ static class Ui
 	public static string AwaitBox(frmMain f)
 	{
 		string text = null;
-		DateTime end = DateTime.Now.AddSeconds(60);
-		Answer(() => { while (text == null && DateTime.Now < end) { Application.DoEvents(); Thread.Sleep(20); } }, Box(m => text = m));
+		Answer(() => Wait(() => text != null), Box(m => text = m));
 		((Thread)Get(f, "tp")).Join();
 		return text;
+	}
+
+	/// <summary>Pumps this thread's messages until condition holds, for at most 30 seconds.</summary>
+	public static void Wait(Func<bool> condition)
+	{
+		DateTime end = DateTime.Now.AddSeconds(30);
+		while (!condition())
+		{
+			if (DateTime.Now > end) throw new TimeoutException();
+			Application.DoEvents();
+			Thread.Sleep(5);
+		}
 	}
 }
