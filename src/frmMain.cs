@@ -79,6 +79,9 @@ namespace DbConvent
 				{
 					components.Dispose();
 				}
+				// A copy paused by 停止 ends with the process instead of keeping it alive.
+				if (this.tp != null && (this.tp.ThreadState & (System.Threading.ThreadState.Suspended | System.Threading.ThreadState.SuspendRequested)) != 0)
+					this.tp.IsBackground = true;
 			}
 			base.Dispose( disposing );
 		}
@@ -578,10 +581,10 @@ namespace DbConvent
 					// The branch chosen comes from the source column's .NET type name. Any type
 					// not listed ends the whole copy at the "未知类型" throw.
 					t = Fdr.GetFieldType(Fdr.GetOrdinal(FromColNames[j]));
-					// A DBNull value becomes "" in a string column and goes on as DBNull in the others.
+					// A DBNull value goes on as DBNull, whatever the column's type.
 					tempd = Fdr[FromColNames[j]];						
 					// 分类型进行相应的处理
-					if(t.Name.ToLower()=="string")
+					if(t.Name.ToLower()=="string" && tempd!=System.DBNull.Value)
 					{
 						string temps = tempd.ToString();
 						Scomm.Parameters.AddWithValue("?", temps);
@@ -627,6 +630,14 @@ namespace DbConvent
 					{
 						Scomm.Parameters.AddWithValue("?", (float)tempd);
 					}
+					else if(t.Name.ToLower()=="double")
+					{
+						Scomm.Parameters.AddWithValue("?", (double)tempd);
+					}
+					else if(t.Name.ToLower()=="byte")
+					{
+						Scomm.Parameters.AddWithValue("?", (byte)tempd);
+					}
 					else
 					{
 						throw new Exception("未知类型!");
@@ -667,13 +678,13 @@ namespace DbConvent
 			return Str;
 		}
 		/// <summary>
-		/// Runs on the background thread tr until the form is disposed, polling every 10 ms and
+		/// Runs on the background thread tr until the form's window is gone, polling every 10 ms and
 		/// writing progress into the controls through Invoke, on the thread that owns them. The
 		/// fields it reads are written by Conv with no locking.
 		/// </summary>
 		private void ShowPro()
 		{
-			while(!this.IsDisposed)
+			while(this.IsHandleCreated)
 			{
 				this.Invoke(new MethodInvoker(delegate
 				{
@@ -724,8 +735,9 @@ namespace DbConvent
 
 		private void Form5_Load(object sender, System.EventArgs e)
 		{
-			// Only tr is marked as a background thread, so tp can keep the process alive.
-			// frmMain_Closed calls Application.Exit to end the message loop.
+			// Only tr is marked as a background thread, so a running tp can keep the process alive.
+			// frmMain_Closed calls Application.Exit to end the message loop, and Dispose lets a tp
+			// paused by 停止 end with the process.
 			this.tr = new System.Threading.Thread(new ThreadStart(ShowPro));
 			this.tr.IsBackground = true;
 			this.tp = new System.Threading.Thread(new ThreadStart(Conv));
@@ -797,22 +809,30 @@ namespace DbConvent
 		{
 			OleDbConnection conn = new OleDbConnection(ConnStr);
 			conn.Open();
-			// Only the schema of the reader is used, to list the column names. Item 0, "所有",
-			// stands for adding every column.
-			OleDbCommand comm = new OleDbCommand("SELECT * FROM "+TableName,conn);
-			OleDbDataReader dr = comm.ExecuteReader();
-			cb.Items.Clear();
-			cb.Items.Add("所有");
-			for(int i=0;i<dr.FieldCount;i++)
+			try
 			{
-				cb.Items.Add(dr.GetName(i));
+				// Only the schema of the reader is used, to list the column names. Item 0, "所有",
+				// stands for adding every column.
+				OleDbCommand comm = new OleDbCommand("SELECT * FROM "+TableName,conn);
+				OleDbDataReader dr = comm.ExecuteReader();
+				cb.Items.Clear();
+				cb.Items.Add("所有");
+				for(int i=0;i<dr.FieldCount;i++)
+				{
+					cb.Items.Add(dr.GetName(i));
+				}
+				cb.SelectedIndex=0;
+				if(dr.IsClosed==false)
+					dr.Close();
+				if(conn.State!=System.Data.ConnectionState.Closed)
+					conn.Close();
+				comm.Dispose();
 			}
-			cb.SelectedIndex=0;
-			if(dr.IsClosed==false)
-				dr.Close();
-			if(conn.State!=System.Data.ConnectionState.Closed)
+			finally
+			{
+				// A failed query would otherwise leave the connection open.
 				conn.Close();
-			comm.Dispose();
+			}
 
 		}
 
@@ -884,7 +904,9 @@ namespace DbConvent
 		}
 		private void ReportErr(Exception ex)
 		{
-			this.Invoke(new MethodInvoker(delegate { MessageBox.Show(this,ex.Message); }));
+			// Once the window is gone, as when it closes during a copy, there is nothing to show.
+			if(this.IsHandleCreated)
+				this.Invoke(new MethodInvoker(delegate { MessageBox.Show(this,ex.Message); }));
 		}
 
 		private void btnSetTable_Click(object sender, System.EventArgs e)

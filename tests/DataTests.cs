@@ -72,15 +72,15 @@ public class DataTests
 	[Fact]
 	public void StartCopiesEveryTypeAndNullAndCanRunAgain()
 	{
-		const string cols = "(id INT, s VARCHAR(20), d DATETIME, l BIGINT, sh SMALLINT, m DECIMAL(10,2), b TINYINT(1), f FLOAT)";
+		const string cols = "(id INT, s VARCHAR(20), d DATETIME, l BIGINT, sh SMALLINT, m DECIMAL(10,2), b TINYINT(1), f FLOAT, g DOUBLE, u TINYINT UNSIGNED)";
 		Sql("CREATE TABLE src " + cols + "; CREATE TABLE dst " + cols + ";" +
-			"INSERT INTO src VALUES (1, 'a''b', '2005-03-07 09:05:00', 9000000000, -7, 12.34, 1, 1.5)," +
-			"(2, NULL, NULL, NULL, NULL, NULL, NULL, NULL), (3, '', '1999-12-31 23:59:59', -1, 0, 0, 0, -0.25)");
+			"INSERT INTO src VALUES (1, 'a''b', '2005-03-07 09:05:00', 9000000000, -7, 12.34, 1, 1.5, 0.125, 200)," +
+			"(2, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL), (3, '', '1999-12-31 23:59:59', -1, 0, 0, 0, -0.25, -1e100, 0)");
 		frmMain f = Ready("src", "dst");
 		Ui.Click(f, "btnStart");
 		Assert.Equal("表src的数据导入完毕!", Ui.AwaitBox(f));
 		string src = Rows("src");
-		Assert.Equal(src.Replace("2|NULL", "2|"), Rows("dst"));
+		Assert.Equal(src, Rows("dst"));
 		Assert.Equal(3, ((ProgressBar)Ui.Get(f, "pb")).Maximum);
 
 		Ui.Click(f, "btnStart");
@@ -109,12 +109,23 @@ public class DataTests
 		Ui.Click(f, "btnStart");
 		Assert.Equal("表src的数据导入完毕!", Ui.AwaitBox(f));
 		Assert.Equal(Rows("src"), Rows("dst"));
+
+		// A copy paused when the window closes must not keep the process alive.
+		f = Ready("src", "dst");
+		stop = (Button)Ui.Get(f, "btnStop");
+		pb = (ProgressBar)Ui.Get(f, "pb");
+		Ui.Click(f, "btnStart");
+		Ui.Wait(() => stop.Enabled && pb.Value > 1);
+		Ui.Click(f, "btnStop");
+		f.Close();
+		Ui.Wait(() => !((Thread)Ui.Get(f, "tr")).IsAlive);
+		Assert.True(((Thread)Ui.Get(f, "tp")).IsBackground);
 	}
 
 	[Fact]
 	public void ErrorsEndInTheirMessageAndLeaveStartUsable()
 	{
-		Sql("CREATE TABLE src (id INT, x DOUBLE); CREATE TABLE dst (id INT, x DOUBLE); INSERT INTO src VALUES (1, 0.5)");
+		Sql("CREATE TABLE src (id INT, x TIME); CREATE TABLE dst (id INT, x TIME); INSERT INTO src VALUES (1, '01:02:03')");
 		frmMain f = Ready("src", "dst");
 		Ui.Click(f, "btnStart");
 		Assert.Equal("未知类型!", Ui.AwaitBox(f));
