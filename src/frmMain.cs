@@ -584,14 +584,14 @@ namespace DbConvent
 					// A DBNull value goes on as DBNull, whatever the column's type.
 					tempd = Fdr[FromColNames[j]];						
 					// 分类型进行相应的处理
-					if(t.Name.ToLower()=="string" && tempd!=System.DBNull.Value)
+					if(tempd==System.DBNull.Value)
+					{
+						Scomm.Parameters.AddWithValue("?", System.DBNull.Value);
+					}
+					else if(t.Name.ToLower()=="string")
 					{
 						string temps = tempd.ToString();
 						Scomm.Parameters.AddWithValue("?", temps);
-					}
-					else if(tempd==System.DBNull.Value)
-					{
-						Scomm.Parameters.AddWithValue("?", System.DBNull.Value);
 					}
 					else if(t.Name.ToLower()=="datetime")
 					{
@@ -824,14 +824,13 @@ namespace DbConvent
 				cb.SelectedIndex=0;
 				if(dr.IsClosed==false)
 					dr.Close();
-				if(conn.State!=System.Data.ConnectionState.Closed)
-					conn.Close();
 				comm.Dispose();
 			}
 			finally
 			{
-				// A failed query would otherwise leave the connection open.
-				conn.Close();
+				// Closed here so that a failed query does not leave the connection open.
+				if(conn.State!=System.Data.ConnectionState.Closed)
+					conn.Close();
 			}
 
 		}
