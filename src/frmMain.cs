@@ -144,7 +144,7 @@ namespace DbConvent
 			this.btnStart.Name = "btnStart";
 			this.btnStart.TabIndex = 0;
 			this.btnStart.Text = "开始";
-			this.btnStart.Click += new System.EventHandler(this.button1_Click);
+			this.btnStart.Click += new System.EventHandler(this.btnStart_Click);
 			// 
 			// pb
 			// 
@@ -425,14 +425,14 @@ namespace DbConvent
 			this.Menu = this.mainMenu1;
 			this.Name = "frmMain";
 			this.Text = "数据导入工具";
-			this.Load += new System.EventHandler(this.Form5_Load);
+			this.Load += new System.EventHandler(this.frmMain_Load);
 			this.Closed += new System.EventHandler(this.frmMain_Closed);
 			this.ResumeLayout(false);
 
 		}
 		#endregion
 
-		private void button1_Click(object sender, System.EventArgs e)
+		private void btnStart_Click(object sender, System.EventArgs e)
 		{
 			// The display thread tr is started once and loops forever, so after the first click
 			// this branch does nothing further.
@@ -733,7 +733,7 @@ namespace DbConvent
 			fs.Close();
 		}
 
-		private void Form5_Load(object sender, System.EventArgs e)
+		private void frmMain_Load(object sender, System.EventArgs e)
 		{
 			// Only tr is marked as a background thread, so a running tp can keep the process alive.
 			// frmMain_Closed calls Application.Exit to end the message loop, and Dispose lets a tp
