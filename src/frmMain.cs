@@ -540,7 +540,7 @@ namespace DbConvent
 			for(int i=0;i<colNum;i++)
 			{
 				FromColNames[i] = (string)(this.lbFrom.Items[i]);
-				subsql+=(string)(this.lbTo.Items[i]);
+				subsql+=this.lbTo.Items[i];
 				if(i<colNum-1)
 					subsql+=",";
 				else
@@ -566,7 +566,6 @@ namespace DbConvent
 			System.Type t;
 			object tempd;
 			DateTime tempdt;
-			bool tempb;
 			while(Fdr.Read())
 			{
 				// currNum is counted before the insert runs, so after a failure it includes the
@@ -590,8 +589,7 @@ namespace DbConvent
 					}
 					else if(t.Name.ToLower()=="string")
 					{
-						string temps = tempd.ToString();
-						Scomm.Parameters.AddWithValue("?", temps);
+						Scomm.Parameters.AddWithValue("?", tempd.ToString());
 					}
 					else if(t.Name.ToLower()=="datetime")
 					{
@@ -619,9 +617,8 @@ namespace DbConvent
 					}
 					else if(t.Name.ToLower()=="boolean")
 					{
-						tempb = (bool)tempd;
 						// Booleans are sent as 1 or 0 instead of as a bool parameter.
-						if(tempb)
+						if((bool)tempd)
 							Scomm.Parameters.AddWithValue("?", 1);
 						else
 							Scomm.Parameters.AddWithValue("?", 0);
@@ -723,10 +720,9 @@ namespace DbConvent
 		private void WriteLog(string Str)
 		{
 			string file="Log.txt";
-			System.IO.FileStream fs;
 			// OpenOrCreate starts writing at offset 0, so each call writes over the start of the
 			// existing file instead of adding to the end.
-			fs = new System.IO.FileStream(file, System.IO.FileMode.OpenOrCreate, System.IO.FileAccess.Write);
+			System.IO.FileStream fs = new System.IO.FileStream(file, System.IO.FileMode.OpenOrCreate, System.IO.FileAccess.Write);
 			string ss = System.DateTime.Now.ToString() +":   " + Str + "\n--------------------------------------------------------\n\n";
 			byte[] bs = System.Text.Encoding.Default.GetBytes(ss);
 			fs.Write(bs,0,bs.Length);
@@ -750,9 +746,8 @@ namespace DbConvent
 
 		private void menuItem2_Click(object sender, System.EventArgs e)
 		{
-			string myStr="";
 			// An empty or null result leaves the stored connection string as it was.
-			myStr = SetConn.SetConnStr("设置读取数据库连接",this);
+			string myStr = SetConn.SetConnStr("设置读取数据库连接",this);
 			if(myStr==null || myStr.Trim()=="")
 			{
 				MessageBox.Show(this,"读取数据库连接字符串不能为空!");
@@ -766,8 +761,7 @@ namespace DbConvent
 
 		private void menuItem3_Click(object sender, System.EventArgs e)
 		{
-			string myStr="";
-			myStr = SetConn.SetConnStr("设置写入数据库连接",this);
+			string myStr = SetConn.SetConnStr("设置写入数据库连接",this);
 			if(myStr==null || myStr.Trim()=="")
 			{
 				MessageBox.Show(this,"写入数据库连接字符串不能为空!");
